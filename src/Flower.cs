@@ -71,7 +71,9 @@ public class Flower
 		[XmlEnumAttribute("white")]
 		white,
 		[XmlEnumAttribute("yellow")]
-		yellow
+		yellow,
+		[XmlEnumAttribute("non_pickable")]
+		non_pickable = -1
 	}
 
 	/// <summary>

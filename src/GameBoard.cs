@@ -260,7 +260,7 @@ public class GameBoard
         if( cell != null &&
             cell.flowerObject == null &&
             cell.obstacleObject != null &&
-            cell.obstacleObject.obstacle.obstacleType == ObstacleHub.ObstacleType.deco)
+            cell.obstacleObject.obstacle.obstacleType == Obstacle.ObStacleType.deco)
         {
             return true;
         }
@@ -429,7 +429,7 @@ public class GameBoard
                     if (cell.flowerObject == null &&
                         cell.obstacleObject != null &&
                         cell.obstacleObject.obstacle.obstacleType == 
-                        ObstacleHub.ObstacleType.deco)
+                        Obstacle.ObStacleType.deco)
                     {
                         return false;
                     }

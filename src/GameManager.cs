@@ -7,8 +7,6 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using SecPlayerPrefs;
-using Assets.Game.Script.Controller.Model.Request;
-using Assets.Game.Script.Controller.Service;
 using SmartLocalization;
 
 
@@ -243,7 +241,7 @@ public class GameManager : Singleton<GameManager> {
         string lastTimeStr = "";
         System.DateTime lastTime;
 
-        lastTimeStr = SecurePlayerPrefs.GetString(key, System.DateTime.Now.ToString()); // heart request time
+        lastTimeStr = SecurePlayerPrefs.GetString(key, System.DateTime.MinValue.ToString()); // heart request time
 
         try
         {
@@ -288,7 +286,7 @@ public class GameManager : Singleton<GameManager> {
         string lastTimeStr = "";
         System.DateTime lastTime;
 
-        lastTimeStr = SecurePlayerPrefs.GetString(key, System.DateTime.Now.ToString()); // send heart time
+        lastTimeStr = SecurePlayerPrefs.GetString(key, System.DateTime.MinValue.ToString()); // send heart time
 
         try
         {

@@ -213,7 +213,7 @@ public class GamePlaySetting
     }
 
     /// <summary>
-    /// Returns false on every call; callers cannot learn from it whether a new maximum was reached.
+    /// Returns true when this combo sets a new maximum.
     /// </summary>
     public static bool UpdateCombo()
     {
@@ -223,6 +223,7 @@ public class GamePlaySetting
         if (play_max_combo < play_combo)
         {
             play_max_combo = play_combo;
+            retIsMaxCombo = true;
         }
 
         return retIsMaxCombo;

@@ -325,10 +325,14 @@ public class JSManager : Singleton<JSManager>
 
     public void showBannerAd()
     {
+        canShowBanner = true;
+        Heyzap.HZBannerAd.Show();
     }
 
     public void hideBannerAd()
     {
+        canShowBanner = false;
+        Heyzap.HZBannerAd.Hide();
     }
 
     //datos
@@ -639,12 +643,13 @@ public class JSManager : Singleton<JSManager>
     void initStore()
     {
         // On first launch the default balance is written through addCoins, which saves at once, so
-        // the read below picks it up.
+        // the read below picks it up. That save writes every field, so the crystal key is checked first.
+        bool firstCrystals = !SecPlayerPrefs.SecurePlayerPrefs.HasKey("current_crystals");
         if (!SecPlayerPrefs.SecurePlayerPrefs.HasKey("current_coins"))
         {
             addCoins(200);
         }
-        if (!SecPlayerPrefs.SecurePlayerPrefs.HasKey("current_crystals"))
+        if (firstCrystals)
         {
             addCrystals(10);
         }

@@ -28,8 +28,7 @@ public class RuleManager : Singleton<RuleManager> {
     public static int nfg_total_bonus_chance = 0;
 
     /// <summary>
-    /// Boost flags. LoadLevel clears max_bonus_appear and all_coin_flower, but it never clears
-    /// total_score_inc.
+    /// Boost flags. LoadLevel clears all three.
     /// </summary>
     bool max_bonus_appear = false;
     bool all_coin_flower = false;
@@ -171,6 +170,7 @@ public class RuleManager : Singleton<RuleManager> {
             // method first, so only a boost applied after the most recent call stays in force.
             max_bonus_appear = false;
             all_coin_flower = false;
+            total_score_inc = false;
 
             GamePlaySetting.more_flower_after_end = false;
         }
@@ -212,6 +212,7 @@ public class RuleManager : Singleton<RuleManager> {
 
             max_bonus_appear = false;
             all_coin_flower = false;
+            total_score_inc = false;
 
             GamePlaySetting.more_flower_after_end = false;
         }
@@ -2689,7 +2690,7 @@ public class RuleManager : Singleton<RuleManager> {
 
     /// <summary>
     /// Reloads the current level's odds first, so the boost always adjusts the base table. It does
-    /// not stack with a previously applied boost, apart from total_score_inc.
+    /// not stack with a previously applied boost.
     /// </summary>
     public void Apply_BoostItem(GameItem.BoostItemType boost)
     {
@@ -2701,7 +2702,7 @@ public class RuleManager : Singleton<RuleManager> {
                 GamePlaySetting.play_move_count += 1;
                 break;
             case GameItem.BoostItemType.more_time:
-                GamePlaySetting.play_time_remind += 3;
+                GamePlaySetting.play_time_remind += 3000;
                 break;
             case GameItem.BoostItemType.fairy_chance_inc_1:
                 // When the level has no bonus flowers, every spawn is made a bonus roll and the

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PurchaseDialog : MonoBehaviour
+{
+    public void ShowDialog()
+    {
+        gameObject.SetActive(true);
+    }
+}

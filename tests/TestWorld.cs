@@ -1,0 +1,46 @@
+// Shared set-up for the tests: a fresh engine, prefs and services, and the first scene as the host builds it.
+using DarkTonic.MasterAudio;
+using Heyzap;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestWorld
+{
+    // Clears the engine's objects, saved prefs and every stand-in's recorded state.
+    public static void Fresh()
+    {
+        EngineHost.Reset();
+        PlayerPrefs.DeleteAll();
+        Social.Reset();
+        AppStore.Reset();
+        HeyzapAds.Reset();
+        GameAnalyticsSDK.GameAnalytics.ResourceEvents.Clear();
+        ELANManager.Scheduled.Clear();
+        MobileNativeMessage.Shown.Clear();
+        MasterAudio.PlayedSounds.Clear();
+        MasterAudio.MixerMuted = false;
+        MasterAudio.PlaylistsMuted = false;
+        MasterAudio.UnpauseMixer();
+        MasterAudio.UnpauseAllPlaylists();
+    }
+
+    // Fresh world, then the first scene (Inicializador with its two prefabs) through Awake and Start.
+    public static JSManager StartUp()
+    {
+        Fresh();
+        MasterAudio audio = new GameObject("MasterAudioPrefab").AddComponent<MasterAudio>();
+        PlaylistController playlist = new GameObject("PlaylistControllerPrefab").AddComponent<PlaylistController>();
+        audio.gameObject.SetActive(false);
+        playlist.gameObject.SetActive(false);
+        GameObject scene = new GameObject("Inicializador");
+        scene.SetActive(false);
+        Inicializador init = scene.AddComponent<Inicializador>();
+        init.masterAudioPrefab = audio;
+        init.playlistControllerPrefab = playlist;
+        scene.SetActive(true);
+        EngineHost.RunFrames(1);
+        return Singleton<JSManager>.Instance;
+    }
+}

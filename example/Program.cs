@@ -10,10 +10,8 @@ public static class Program
     {
         Console.WriteLine(PlayerPrefs.HasKey("current_coins") ? "saved balance found: " + PlayerPrefs.GetInt("current_coins") + " coins" : "first launch");
         // Prefab objects the scene's Inicializador points at.
-        MasterAudio masterAudioPrefab = new GameObject("MasterAudioPrefab").AddComponent<MasterAudio>();
-        PlaylistController playlistPrefab = new GameObject("PlaylistControllerPrefab").AddComponent<PlaylistController>();
-        masterAudioPrefab.gameObject.SetActive(false);
-        playlistPrefab.gameObject.SetActive(false);
+        MasterAudio masterAudioPrefab = EngineHost.Prefab("MasterAudio").AddComponent<MasterAudio>();
+        PlaylistController playlistPrefab = EngineHost.Prefab("PlaylistController").AddComponent<PlaylistController>();
 
         // The first scene: one GameObject with Inicializador, its fields set before it wakes.
         GameObject scene = new GameObject("Inicializador");
@@ -29,7 +27,8 @@ public static class Program
         bool loaded = EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "LevelSelectScene", 300);
 
         JSManager js = Singleton<JSManager>.Instance;
-        Console.WriteLine("language: " + SmartLocalization.LanguageManager.Instance.GetTextValue("lblLevel"));
+        SmartLocalization.LanguageManager language = SmartLocalization.LanguageManager.Instance;
+        Console.WriteLine("language: " + language.CurrentlyLoadedCulture.languageCode + " (lblLevel = " + language.GetTextValue("lblLevel") + ")");
         Console.WriteLine("coins: " + js.getCoins() + ", crystals: " + js.getCrystals());
         Console.WriteLine("hearts: " + GameSetting.heart + " (" + Singleton<GameManager>.Instance.GetCurrentHeartState() + ")");
         Console.WriteLine("max level: " + GameSetting.maxLevel + ", max package: " + GameSetting.maxPackage);

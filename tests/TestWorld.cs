@@ -26,14 +26,18 @@ public static class TestWorld
         MasterAudio.UnpauseAllPlaylists();
     }
 
-    // Fresh world, then the first scene (Inicializador with its two prefabs) through Awake and Start.
+    // Fresh world, then the first scene.
     public static JSManager StartUp()
     {
         Fresh();
-        MasterAudio audio = new GameObject("MasterAudioPrefab").AddComponent<MasterAudio>();
-        PlaylistController playlist = new GameObject("PlaylistControllerPrefab").AddComponent<PlaylistController>();
-        audio.gameObject.SetActive(false);
-        playlist.gameObject.SetActive(false);
+        return Scene();
+    }
+
+    // The first scene (Inicializador with its two prefabs) through Awake and Start, on whatever prefs are saved.
+    public static JSManager Scene()
+    {
+        MasterAudio audio = EngineHost.Prefab("MasterAudio").AddComponent<MasterAudio>();
+        PlaylistController playlist = EngineHost.Prefab("PlaylistController").AddComponent<PlaylistController>();
         GameObject scene = new GameObject("Inicializador");
         scene.SetActive(false);
         Inicializador init = scene.AddComponent<Inicializador>();

@@ -41,6 +41,14 @@ namespace UnityEngine
             }
         }
 
+        // A prefab asset: a template outside the scene, for a host to hand to a scene's fields.
+        public static GameObject Prefab(string name)
+        {
+            var go = new GameObject(name, false);
+            go.AddComponent<Transform>();
+            return go;
+        }
+
         public static bool RunUntil(Func<bool> done, int maxFrames)
         {
             for (int i = 0; i < maxFrames; i++)

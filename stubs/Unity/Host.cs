@@ -157,7 +157,6 @@ namespace UnityEngine
     {
         public static int frameCount { get; internal set; }
         public static float time { get { return frameCount / 60f; } }
-        public static float deltaTime { get { return 1f / 60f; } }
         public static float realtimeSinceStartup { get { return time; } }
     }
 

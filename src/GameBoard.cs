@@ -604,7 +604,7 @@ public class GameBoard
         {
             for (int i = 0; i < _swingCount; i++)
             {
-                int _randIdx = (int)unityRand.Range(0, _selFlowers.Count-1);
+                int _randIdx = (int)unityRand.Range(0, _selFlowers.Count);
 
                 _selFlowers[_randIdx].FireSwing();
 

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// One board cell: at most one flower and one obstacle. Flowers may stand on grass and deco, never
-/// on a thistle.
+/// One board cell: at most one flower and one obstacle. A level file may place a flower on grass
+/// or deco, never on a thistle; new flowers and paths take only a cell that is bare or has a deco,
+/// as GameBoard.IsEmptyCell does.
 /// </summary>
 public class GameCell
 {
@@ -14,12 +15,13 @@ public class GameCell
     public bool IsPlantable()
     {
         return flowerObject == null &&
-            (obstacleObject == null || obstacleObject.obstacle.obstacleType != Obstacle.ObStacleType.thistle);
+            (obstacleObject == null || obstacleObject.obstacle.obstacleType == Obstacle.ObStacleType.deco);
     }
 
     public bool CanDeployFlower()
     {
-        return IsPlantable();
+        return flowerObject == null &&
+            (obstacleObject == null || obstacleObject.obstacle.obstacleType != Obstacle.ObStacleType.thistle);
     }
 
     public bool CanDeployObstacle()

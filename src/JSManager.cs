@@ -861,9 +861,7 @@ public class JSManager : Singleton<JSManager>
         else
         {
             Social.localUser.Authenticate(ProcessAuthentication);
-            // Returns true in both branches, so the result does not show whether the UI was
-            // opened.
-            return true;
+            return false;
         }
     }
 

@@ -770,7 +770,7 @@ public class RuleManager : Singleton<RuleManager> {
                                 Flower.ColorType fcolor;
                                 Flower.BonusType fbonus;
 
-                                int index = (int)unityRand.Range(0, emptyCells.Count - 1);
+                                int index = (int)unityRand.Range(0, emptyCells.Count);
                                 int col = emptyCells[index].col;
                                 int row = emptyCells[index].row;
 
@@ -820,7 +820,7 @@ public class RuleManager : Singleton<RuleManager> {
         int row = 0;
         while (list.Count > 0)
         {
-            int index = (int)unityRand.Range(0, list.Count - 1);
+            int index = (int)unityRand.Range(0, list.Count);
 
             if (!ChangeFlowerListContains(list[index].col, list[index].row) && !NewFlowerListContains(list[index].col, list[index].row))
             {
@@ -845,7 +845,7 @@ public class RuleManager : Singleton<RuleManager> {
         CheckEmptyCells();
         if (emptyCells.Count > 0)
         {
-            int index = (int)unityRand.Range(0, emptyCells.Count - 1);
+            int index = (int)unityRand.Range(0, emptyCells.Count);
             pos_col = emptyCells[index].col;
             pos_row = emptyCells[index].row;
             return true;
@@ -906,7 +906,7 @@ public class RuleManager : Singleton<RuleManager> {
         {
             if (emptyCells.Count > 0)
             {
-                int index = (int)unityRand.Range(0, emptyCells.Count - 1);
+                int index = (int)unityRand.Range(0, emptyCells.Count);
                 pos_col = emptyCells[index].col;
                 pos_row = emptyCells[index].row;
                 bFound = true;
@@ -953,7 +953,7 @@ public class RuleManager : Singleton<RuleManager> {
                         break;
                     }
 
-                    int index = (int)unityRand.Range(0, emptyCells.Count - 1);
+                    int index = (int)unityRand.Range(0, emptyCells.Count);
                     int col = emptyCells[index].col;
                     int row = emptyCells[index].row;
 
@@ -2219,7 +2219,7 @@ public class RuleManager : Singleton<RuleManager> {
                             break;
                         }
 
-                        int index = (int)unityRand.Range(0, flowerCells.Count - 1);
+                        int index = (int)unityRand.Range(0, flowerCells.Count);
 
                         DestroyOneFlower(flowerCells[index]);
 
@@ -2648,6 +2648,7 @@ public class RuleManager : Singleton<RuleManager> {
                     if (col == cell.col && row == cell.row
                         && tmpCell != null && tmpCell.flowerObject != null && tmpCell.flowerObject.flower.flowerKind == Flower.FlowerKind.bomb)
                     {
+                        removeGameCellList.Add(cell);
                         currentRemoveGameCellList.Add(cell);
                     }
                     else

@@ -110,19 +110,19 @@ public class BoardRuleTests
     }
 
     [Theory]
-    [InlineData(OT.thistle, false, false, true)]
-    [InlineData(OT.grass, true, false, true)]
-    [InlineData(OT.deco, true, true, false)]
-    public void Board_ObstacleKindDecidesPlantingEmptinessAndFullness(OT type, bool plantable, bool empty, bool full)
+    [InlineData(OT.thistle, false, false)]
+    [InlineData(OT.grass, true, false)]
+    [InlineData(OT.deco, true, true)]
+    public void Board_ObstacleKindDecidesPlantingEmptinessAndFullness(OT type, bool deployable, bool free)
     {
         GameBoard b = NewBoard(1, 1);
         O(0, 0, type);
 
-        Assert.Equal(plantable, b.CanDeployFlower(0, 0));
-        Assert.Equal(plantable, b.IsPassThroughCell(0, 0));
-        Assert.Equal(empty, b.IsEmptyCell(0, 0));
-        Assert.Equal(full, b.IsFullBoard());
-        Assert.Equal(plantable, F(0, 0));
+        Assert.Equal(deployable, b.CanDeployFlower(0, 0));
+        Assert.Equal(free, b.IsPassThroughCell(0, 0));
+        Assert.Equal(free, b.IsEmptyCell(0, 0));
+        Assert.Equal(!free, b.IsFullBoard());
+        Assert.Equal(deployable, F(0, 0));
         Assert.True(b.IsFullBoard());
     }
 
@@ -209,7 +209,7 @@ public class BoardRuleTests
     }
 
     [Fact]
-    public void Board_SwingWithFewerThanFourFlowersSwingsThemAll()
+    public void Board_SwingWithFewerThanFourFlowersSwingsThemAllAndAnyFlowerCanSwing()
     {
         GameBoard b = NewBoard();
         b.RandomSwing();
@@ -218,6 +218,11 @@ public class BoardRuleTests
         F(6, 6);
         b.RandomSwing();
         Assert.Equal(3, Swung());
+
+        F(6, 5);
+        b.GetAllFlowerObjects().ForEach(f => f.GetComponent<Animator>().Rebind());
+        for (int i = 0; i < 40; i++) b.RandomSwing();
+        Assert.Equal(4, Swung());
     }
 
     [Fact]
@@ -423,17 +428,17 @@ public class BoardRuleTests
     }
 
     [Theory]
-    [InlineData(7, 7, 0, 0, false, 3)]
-    [InlineData(7, 7, 0, 0, true, 3)]
-    [InlineData(7, 7, 0, 1, true, 0)]
-    [InlineData(3, 2, 3, 1, false, 2)]
-    public void Rule_NewFlowersFillFreeCellsOnlyAndAnEmptyBoardRefills(int cols, int rows, int thistles, int flowers, bool useItem, int spawned)
+    [InlineData(7, 7, "", false, 3)]
+    [InlineData(7, 7, "", true, 3)]
+    [InlineData(7, 7, "P", true, 0)]
+    [InlineData(3, 2, "TGTP", false, 2)]
+    public void Rule_NewFlowersFillFreeCellsOnlyAndAnEmptyBoardRefills(int cols, int rows, string cells, bool useItem, int spawned)
     {
         Rules(cols, rows);
-        for (int i = 0; i < thistles + flowers; i++)
+        for (int i = 0; i < cells.Length; i++)
         {
-            if (i < thistles) O(i % cols, i / cols, OT.thistle);
-            else F(i % cols, i / cols, C.pink);
+            if (cells[i] == 'P') F(i % cols, i / cols, C.pink);
+            else O(i % cols, i / cols, cells[i] == 'T' ? OT.thistle : OT.grass);
         }
 
         Singleton<RuleManager>.Instance.ApplyGameRule(useItem);
@@ -441,7 +446,23 @@ public class BoardRuleTests
         Assert.Equal(GamePlaySetting.MatchResult_Type.IsNotMatched, GamePlaySetting.match_result);
         Assert.Equal(spawned, NewFlowers().Count);
         Assert.Equal(spawned, NewFlowers().Select(f => f.col * 10 + f.row).Distinct().Count());
-        Assert.All(NewFlowers(), f => Assert.True(B.CanDeployFlower(f.col, f.row) && f.flowerKind == K.general && f.colorType == C.red));
+        Assert.All(NewFlowers(), f => Assert.True(B.IsEmptyCell(f.col, f.row) && f.flowerKind == K.general && f.colorType == C.red));
+    }
+
+    [Fact]
+    public void Rule_AnyFreeCellCanGetTheNewFlower()
+    {
+        Rules(3, 1);
+        F(0, 0, C.pink);
+        GamePlaySetting.appearCount = 1;
+        HashSet<string> spawnedAt = new HashSet<string>();
+        for (int i = 0; i < 40; i++)
+        {
+            Singleton<RuleManager>.Instance.ApplyGameRule();
+            spawnedAt.Add(Join(NewFlowers().Select(f => f.col + "," + f.row)));
+        }
+
+        Assert.Equal("1,0 2,0", Join(spawnedAt));
     }
 
     static void ItemBoard()
@@ -488,5 +509,18 @@ public class BoardRuleTests
         Assert.Equal(removed, Removed());
         Assert.Equal(changed, Changed());
         Assert.Equal(score, GamePlaySetting.play_score);
+    }
+
+    [Fact]
+    public void Item_BombOnABombBesideAnotherFiresEachOnce()
+    {
+        Rules();
+        F(3, 3, C.none, K.bomb);
+        F(4, 3, C.none, K.bomb);
+
+        Singleton<RuleManager>.Instance.ApplyGameRule_UseItem(B.GetCell(3, 3), GameItem.ItemType.bomb);
+
+        Assert.Equal(new[] { "3,3", "4,3" }, GamePlaySetting.removeCellGroupList.Where(g => g.sourceType == ST.item_bomb).Select(g => g.col + "," + g.row));
+        Assert.Equal("3,3 4,3", Removed());
     }
 }

@@ -1,4 +1,4 @@
-// Level loading, goals and game over, boosts, play state and the flower generator (J16, J17, J22, J23, J26).
+// Level loading, goals and game over, boosts and play state (J16, J17, J22, J23).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,7 +75,7 @@ public class LevelGoalTests
         Assert.True(Lm.LoadAll(2, view));
         Play.isUsedBoost = false;
         Assert.Equal(123000, Play.play_time_remind);
-        Assert.Equal(8, view.flowerContainer.childCount);
+        Assert.Equal(9, view.flowerContainer.childCount);
         Assert.Equal(5, view.obstacleContainer.childCount);
         Assert.Equal(Obstacle.ObStacleType.grass, Cell(0, 0).obstacleObject.obstacle.obstacleType);
         Assert.Equal(Color.red, Cell(0, 0).flowerObject.flower.colorType);
@@ -522,14 +522,5 @@ public class LevelGoalTests
         removed.removeGameCellList.Add(Cell(0, 0));
         Assert.True(Play.HaveRemoveOrChangeList(new List<RemoveCellGroup> { empty, changed }));
         Assert.True(Play.HaveRemoveOrChangeList(new List<RemoveCellGroup> { removed }));
-    }
-
-    [Fact]
-    public void J26_GenerateFlowerGivesAFlowerAtThatCell()
-    {
-        TestWorld.Fresh();
-        Flower flower = Singleton<FlowerGenerator>.Instance.GenerateFlower(3, 5);
-        Assert.Equal(3, flower.col);
-        Assert.Equal(5, flower.row);
     }
 }

@@ -359,7 +359,7 @@ public class ShopAdsTests
         JSManager js = TestWorld.StartUp();
         js.createAchievement(SocialAchievements.CuteCatsAchievement.LEVEL_10);
         js.updateScore(5);
-        Assert.True(js.ShowAchievements());
+        Assert.False(js.ShowAchievements());
         js.ShowLeaderBoards();
         Assert.Equal((0, 0, 0), (Social.ReportedScores.Count, Social.LeaderboardUIShown, Social.AchievementsUIShown));
         Assert.False(PlayerPrefs.HasKey("achievement_" + SocialAchievements.idAchievementStore(SocialAchievements.CuteCatsAchievement.LEVEL_10)));

@@ -489,7 +489,7 @@ public class GameManager : Singleton<GameManager> {
         int left_milliseconds = 0;
         if (diff.TotalMilliseconds >= 0)
         {
-            left_milliseconds = (int)diff.TotalMilliseconds % GameManager.HEART_UPDATETIME;
+            left_milliseconds = (int)(diff.TotalMilliseconds % GameManager.HEART_UPDATETIME);
         }
         else
         {
@@ -513,19 +513,19 @@ public class GameManager : Singleton<GameManager> {
             return;
         }
 
-        int nIncreasableHeartCount = (int)diff.TotalMilliseconds / GameManager.HEART_UPDATETIME;
+        int nIncreasableHeartCount = (int)(diff.TotalMilliseconds / GameManager.HEART_UPDATETIME);
 
         if ( ( GameSetting.heart + nIncreasableHeartCount ) >= GameManager.MAX_HEART_COUNT && nIncreasableHeartCount > 0 )
         {
             GameSetting.heart = GameManager.MAX_HEART_COUNT;
-            GameSetting.loseTime = GameSetting.loseTime.AddMilliseconds( GameManager.HEART_UPDATETIME * nIncreasableHeartCount );
+            GameSetting.loseTime = GameSetting.loseTime.AddMilliseconds( (double)GameManager.HEART_UPDATETIME * nIncreasableHeartCount );
 
             UpdateProfileData();
         }
         else if( nIncreasableHeartCount > 0 )
         {
             GameSetting.heart += nIncreasableHeartCount;
-            GameSetting.loseTime = GameSetting.loseTime.AddMilliseconds( GameManager.HEART_UPDATETIME * nIncreasableHeartCount );
+            GameSetting.loseTime = GameSetting.loseTime.AddMilliseconds( (double)GameManager.HEART_UPDATETIME * nIncreasableHeartCount );
 
             UpdateProfileData();
         }

@@ -43,7 +43,10 @@ public class ImageNumber : MonoBehaviour
         // Every child is destroyed, not only digit objects placed here.
         for (int i = this.transform.childCount - 1; i >= 0; i--)
         {
-            UnityEngine.Object.Destroy(this.transform.GetChild(i).gameObject);
+            if (Application.isPlaying)
+                UnityEngine.Object.Destroy(this.transform.GetChild(i).gameObject);
+            else
+                UnityEngine.Object.DestroyImmediate(this.transform.GetChild(i).gameObject);
         }
 
         int[] digits = GetDigitArray(number);

@@ -199,6 +199,11 @@ public class StartupProfileTests
         Assert.Equal(4, GameSetting.heart);
         Assert.InRange((DateTime.Now - GameSetting.loseTime).TotalSeconds, 0, 2);
         Assert.Equal(4, PlayerPrefs.GetInt(Key(GameManager.HEART_COUNT)));
+        GameSetting.loseTime = DateTime.Now.AddSeconds(-30 * 86400 - 195);
+        Assert.StartsWith("06:4", Gm.GetCurrentHeartState());
+        DateTime lost = GameSetting.loseTime;
+        Gm.CheckHeartUpdate();
+        Assert.Equal((5, lost.AddDays(30)), (GameSetting.heart, GameSetting.loseTime));
 
         GameSetting.heart = 2;
         GameSetting.loseTime = DateTime.Now.AddSeconds(-1500.5);

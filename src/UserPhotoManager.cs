@@ -36,9 +36,8 @@ public class UserPhotoManager : MonoBehaviour
             photo =  ResourcesHack.Load("Images/LevelPack/UserPhoto") as Texture2D;
         }
         Rect rectPhoto = new Rect(0,0,photo.width, photo.height);
-        // Sprite pivots are normalized, so this centers only a 64-pixel texture: width 64 gives
-        // 0.5, width 128 gives 0.25.
-        Vector2 pivotPhoto = new Vector2((64f/photo.width)*0.5f, (64f/photo.height)*0.5f);
+        // Sprite pivots are normalized, so 0.5 centers a texture of any size on the marker.
+        Vector2 pivotPhoto = new Vector2(0.5f, 0.5f);
         Sprite sprite = Sprite.Create(photo, rectPhoto, pivotPhoto);
         user_photo.sprite = sprite;
     }

@@ -537,14 +537,14 @@ public class LevelManager
     public GameObject GetFlowerPrefab(Flower flower)
     {
         string temp_prefabName = flower.flowerKind.ToString() + "_" + flower.colorType.ToString();
-        GameObject go = ResourcesHack.Load("Prefabs/FlowerPrefab/" + temp_prefabName) as GameObject;
+        GameObject go = Resources.Load("Prefabs/FlowerPrefab/" + temp_prefabName) as GameObject;
         return go;
     }
 
     public GameObject GetObstaclePrefab(Obstacle obstacle)
     {
         string prefabName = obstacle.obstacleType.ToString();
-        GameObject go = ResourcesHack.Load("Prefabs/ObstaclePrefab/" + prefabName, typeof(GameObject)) as GameObject;
+        GameObject go = Resources.Load("Prefabs/ObstaclePrefab/" + prefabName, typeof(GameObject)) as GameObject;
         return go;
     }
 

@@ -110,7 +110,7 @@ public class PlayLevelDialog : MonoBehaviour
         yield return null;
         luckyTipObject.SetActive(true);
 
-        GameObject StemFlowerEffectPrefab = ResourcesHack.Load("Prefabs/Effect/LuckyEffect") as GameObject;
+        GameObject StemFlowerEffectPrefab = Resources.Load("Prefabs/Effect/LuckyEffect") as GameObject;
         var effectObject = Instantiate(StemFlowerEffectPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         // Parents the effect to the slot, so the local offset below is measured from the slot.
         effectObject.transform.parent = particleSlot.transform;

@@ -33,7 +33,7 @@ public class UserPhotoManager : MonoBehaviour
         {
             // Falls back to the default picture when nothing arrived or the texture is not a
             // Texture2D; this resource must load, or reading its width below fails.
-            photo =  ResourcesHack.Load("Images/LevelPack/UserPhoto") as Texture2D;
+            photo =  Resources.Load("Images/LevelPack/UserPhoto") as Texture2D;
         }
         Rect rectPhoto = new Rect(0,0,photo.width, photo.height);
         // Sprite pivots are normalized, so 0.5 centers a texture of any size on the marker.

@@ -10,7 +10,7 @@ public class XmlUtil<T>
     /// </summary>
     public static U LoadDataFromXmlAsset<U>(string resourcePath) where U : class
     {
-        TextAsset asset = ResourcesHack.Load(resourcePath, typeof(TextAsset)) as TextAsset;
+        TextAsset asset = Resources.Load(resourcePath, typeof(TextAsset)) as TextAsset;
         if (asset == null)
         {
             return null;

@@ -128,7 +128,7 @@ public class GameManager : Singleton<GameManager> {
         SecurePlayerPrefs.SetInt(prefix + MAX_PACKAGE, 0);                       // Save maximun package index
         SecurePlayerPrefs.SetInt(prefix + MAX_LEVEL, 1);                       // Save maximun level number
         SecurePlayerPrefs.SetInt(prefix + CUR_LEVEL, 1);                       // Save current level number
-        SecurePlayerPrefs.SetInt(prefix + HEART_COUNT, 5);
+        SecurePlayerPrefs.SetInt(prefix + HEART_COUNT, MAX_HEART_COUNT);
         SecurePlayerPrefs.SetInt(prefix + BEST_SCORE, 0);
         SecurePlayerPrefs.SetInt(prefix + TOTAL_SCORE, 0);
         SecurePlayerPrefs.SetInt(prefix + BEST_COMBO, 0);
@@ -164,7 +164,7 @@ public class GameManager : Singleton<GameManager> {
         LoadLevelPlayRecordData();  // Load Play Record
 
         //// Get data from local
-        GameSetting.heart = SecurePlayerPrefs.GetInt(prefix + HEART_COUNT, 5);
+        GameSetting.heart = SecurePlayerPrefs.GetInt(prefix + HEART_COUNT, MAX_HEART_COUNT);
         GameSetting.bestScore = SecurePlayerPrefs.GetInt(prefix + BEST_SCORE, 0);
         GameSetting.bestCombo = SecurePlayerPrefs.GetInt(prefix + BEST_COMBO, 0);
         GameSetting.totalScore = SecurePlayerPrefs.GetInt(prefix + TOTAL_SCORE, 0);
@@ -444,7 +444,7 @@ public class GameManager : Singleton<GameManager> {
             GameSetting.heart = 0;
             return;
         }
-        else if (GameSetting.heart >= 5)
+        else if (GameSetting.heart >= GameManager.MAX_HEART_COUNT)
         {
             GameSetting.loseTime = System.DateTime.Now;
         }
@@ -461,7 +461,7 @@ public class GameManager : Singleton<GameManager> {
             GameSetting.loseTime = System.DateTime.Now;
             return;
         }
-        SoundManager.PlaySound(35);
+        SoundManager.PlaySound(SoundIndex.SoundIdx.effect_heart);
         GameSetting.heart += 1;
         UpdateProfileData();
     }

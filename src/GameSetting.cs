@@ -159,7 +159,7 @@ public class GameSetting
     public static int curLevel = 1;
     public static int curBonusPack = 1;
 
-    public static int heart = 5;
+    public static int heart = GameManager.MAX_HEART_COUNT;
     public static DateTime lastBragTime = new DateTime();
     public static DateTime lastInvitePopupTime = new DateTime();
 
@@ -438,19 +438,19 @@ public class GameSetting
         int price = 1;
         if (item_type == GameItem.ItemType.more_move)
         {
-            price = 1 + (curLevel / 20) * 2 + GamePlaySetting.end_reply_count * 3;
+            price = 1 + (curLevel / MAX_LEVELS_IN_PACKAGE) * 2 + GamePlaySetting.end_reply_count * 3;
             return price;
         }
 
         if (item_type == GameItem.ItemType.more_flower_after_end)
         {
-            price = 3 + (curLevel / 20) * 3 + GamePlaySetting.end_reply_count * 5;
+            price = 3 + (curLevel / MAX_LEVELS_IN_PACKAGE) * 3 + GamePlaySetting.end_reply_count * 5;
             return price;
         }
 
         if (item_type == GameItem.ItemType.more_time)
         {
-            price = 1 + (curLevel / 20) * 2 + GamePlaySetting.end_reply_count * 3;
+            price = 1 + (curLevel / MAX_LEVELS_IN_PACKAGE) * 2 + GamePlaySetting.end_reply_count * 3;
             return price;
         }
 

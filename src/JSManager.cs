@@ -923,7 +923,7 @@ public class JSManager : Singleton<JSManager>
             {
                 NotificationGeneric(restTime + 2400, "lblNotification5heart");
             }
-            else if (GameSetting.heart > 0 && GameSetting.heart < 5)
+            else if (GameSetting.heart > 0 && GameSetting.heart < GameManager.MAX_HEART_COUNT)
             {
                 NotificationGeneric(restTime, "lblNotification1heart");
             }

@@ -15,14 +15,6 @@ public static class SoundManager
         MasterAudio.PlaySoundAndForget(sound.ToString());
     }
 
-    /// <summary>
-    /// The number is a SoundIndex.SoundIdx value, e.g. 35 is effect_heart.
-    /// </summary>
-    public static void PlaySound(int sound)
-    {
-        PlaySound((SoundIndex.SoundIdx)sound);
-    }
-
     public static void PlaySound(SoundTypes sound)
     {
         MasterAudio.PlaySoundAndForget(sound.ToString());

@@ -248,9 +248,9 @@ public class GameManager : Singleton<GameManager> {
             lastTime = System.Convert.ToDateTime(lastTimeStr);
             System.TimeSpan diffSpan = System.DateTime.Now - lastTime;
 
-            double hoursPerRequest = diffSpan.TotalMilliseconds;
+            double elapsedMilliseconds = diffSpan.TotalMilliseconds;
 
-            if (hoursPerRequest >= REQUEST_INTERVAL)
+            if (elapsedMilliseconds >= REQUEST_INTERVAL)
             {
                 return true;
             }
@@ -293,9 +293,9 @@ public class GameManager : Singleton<GameManager> {
             lastTime = System.Convert.ToDateTime(lastTimeStr);
             System.TimeSpan diffSpan = System.DateTime.Now - lastTime;
 
-            double hoursPerSending = diffSpan.TotalMilliseconds;
+            double elapsedMilliseconds = diffSpan.TotalMilliseconds;
 
-            if (hoursPerSending >= SEND_INTERVAL)
+            if (elapsedMilliseconds >= SEND_INTERVAL)
             {
                 return true;
             }

@@ -170,55 +170,55 @@ public class PathManager
     public static void ExpandNode(int index, bool noLimit)
     {
         int row, col;
-        IndexToCellPos(index, out row, out col);
+        IndexToCellPos(index, out col, out row);
 
         // A neighbour is relaxed only when it can be passed through or the flag is set, and only
         // when the new distance is strictly shorter. Because of this, ties keep the predecessor
         // found first.
-        if (row - 1 >= 0)
-        {
-            if (GamePlaySetting.gameBoard.IsPassThroughCell(row - 1, col) || noLimit)
-            {
-                if (distances[GetIndex(row - 1, col)] > distances[GetIndex(row, col)] + 1)
-                {
-                    distances[GetIndex(row - 1, col)] = distances[GetIndex(row, col)] + 1;
-                    previouses[GetIndex(row - 1, col)] = index;
-                }
-            }
-        }
-
-        if (row + 1 < GamePlaySetting.gameBoard.cols)
-        {
-            if (GamePlaySetting.gameBoard.IsPassThroughCell(row + 1, col) || noLimit)
-            {
-                if (distances[GetIndex(row + 1, col)] > distances[GetIndex(row, col)] + 1)
-                {
-                    distances[GetIndex(row + 1, col)] = distances[GetIndex(row, col)] + 1;
-                    previouses[GetIndex(row + 1, col)] = index;
-                }
-            }
-        }
-
         if (col - 1 >= 0)
         {
-            if (GamePlaySetting.gameBoard.IsPassThroughCell(row, col - 1) || noLimit)
+            if (GamePlaySetting.gameBoard.IsPassThroughCell(col - 1, row) || noLimit)
             {
-                if (distances[GetIndex(row, col - 1)] > distances[GetIndex(row, col)] + 1)
+                if (distances[GetIndex(col - 1, row)] > distances[GetIndex(col, row)] + 1)
                 {
-                    distances[GetIndex(row, col - 1)] = distances[GetIndex(row, col)] + 1;
-                    previouses[GetIndex(row, col - 1)] = index;
+                    distances[GetIndex(col - 1, row)] = distances[GetIndex(col, row)] + 1;
+                    previouses[GetIndex(col - 1, row)] = index;
                 }
             }
         }
 
-        if (col + 1 < GamePlaySetting.gameBoard.rows)
+        if (col + 1 < GamePlaySetting.gameBoard.cols)
         {
-            if (GamePlaySetting.gameBoard.IsPassThroughCell(row, col + 1) || noLimit)
+            if (GamePlaySetting.gameBoard.IsPassThroughCell(col + 1, row) || noLimit)
             {
-                if (distances[GetIndex(row, col + 1)] > distances[GetIndex(row, col)] + 1)
+                if (distances[GetIndex(col + 1, row)] > distances[GetIndex(col, row)] + 1)
                 {
-                    distances[GetIndex(row, col + 1)] = distances[GetIndex(row, col)] + 1;
-                    previouses[GetIndex(row, col + 1)] = index;
+                    distances[GetIndex(col + 1, row)] = distances[GetIndex(col, row)] + 1;
+                    previouses[GetIndex(col + 1, row)] = index;
+                }
+            }
+        }
+
+        if (row - 1 >= 0)
+        {
+            if (GamePlaySetting.gameBoard.IsPassThroughCell(col, row - 1) || noLimit)
+            {
+                if (distances[GetIndex(col, row - 1)] > distances[GetIndex(col, row)] + 1)
+                {
+                    distances[GetIndex(col, row - 1)] = distances[GetIndex(col, row)] + 1;
+                    previouses[GetIndex(col, row - 1)] = index;
+                }
+            }
+        }
+
+        if (row + 1 < GamePlaySetting.gameBoard.rows)
+        {
+            if (GamePlaySetting.gameBoard.IsPassThroughCell(col, row + 1) || noLimit)
+            {
+                if (distances[GetIndex(col, row + 1)] > distances[GetIndex(col, row)] + 1)
+                {
+                    distances[GetIndex(col, row + 1)] = distances[GetIndex(col, row)] + 1;
+                    previouses[GetIndex(col, row + 1)] = index;
                 }
             }
         }

@@ -84,9 +84,9 @@ public class PlayItemButton : MonoBehaviour {
 			else{ 
 				// Not enough coins: opens the coin purchase dialog when the manager has one.
 				SoundManager.PlaySound(SoundIndex.SoundIdx.button_click);
-				PurchaseDialog tmp = GameObject.FindObjectOfType<GamePlayManager>().purchaseCoinDialog;
-				if(tmp != null){
-					tmp.ShowDialog();
+				PurchaseDialog purchaseCoinDialog = GameObject.FindObjectOfType<GamePlayManager>().purchaseCoinDialog;
+				if(purchaseCoinDialog != null){
+					purchaseCoinDialog.ShowDialog();
 				}
 			}
 			isClickedItem = false;

@@ -70,12 +70,12 @@ public class PlayLevelDialog : MonoBehaviour
             errorText.gameObject.SetActive(false);
         }
 
-        int highscore = GameSetting.GetLevelPlayStar(levelData.level);
+        int stars = GameSetting.GetLevelPlayStar(levelData.level);
         // Star i + 1 is lit when the stored star count is at least i + 1. For example, 2 stored
         // stars light the first two of the three stars.
         for (int i = 0; i < 3; i++)
         {
-            if (i + 1 <= highscore)
+            if (i + 1 <= stars)
             {
                 starObjects[i].gameObject.SetActive(true);
             }
@@ -110,8 +110,8 @@ public class PlayLevelDialog : MonoBehaviour
         yield return null;
         luckyTipObject.SetActive(true);
 
-        GameObject StemFlowerEffectPrefab = Resources.Load("Prefabs/Effect/LuckyEffect") as GameObject;
-        var effectObject = Instantiate(StemFlowerEffectPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject luckyEffectPrefab = Resources.Load("Prefabs/Effect/LuckyEffect") as GameObject;
+        var effectObject = Instantiate(luckyEffectPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         // Parents the effect to the slot, so the local offset below is measured from the slot.
         effectObject.transform.parent = particleSlot.transform;
         effectObject.transform.localPosition = new Vector3(0, -0.5f, 0);

@@ -12,10 +12,10 @@ namespace Assets.Game.Script.Controller
         /// First argument becomes the column and second the row, so callers must pass column before
         /// row.
         /// </summary>
-        public CellPos(int i, int p)
+        public CellPos(int col, int row)
         {
-            col = i;
-            row = p;
+            this.col = col;
+            this.row = row;
         }
 
         public CellPos()

@@ -89,7 +89,7 @@ public class CameraAnchor : MonoBehaviour
     public void UpdatePosition()
     {
         // For example, size 5 at 1920x1080 gives half height 5 and half width about 8.89.
-        float ratio = (float)Screen.width / (float)Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
         mRect.yMin = -camera.orthographicSize;
         mRect.xMin = -camera.orthographicSize * ratio;
         mRect.yMax = -mRect.yMin;
@@ -125,8 +125,8 @@ public class CameraAnchor : MonoBehaviour
         float cameraHeight = mRect.height;
         // Pixels are converted by world units per pixel. For example, height 10 over 1080 px turns
         // 54 px into 0.5. relativeOffset is a fraction of the full view size.
-        v.x += pixelOffset.x * (cameraWitdh / (float)Screen.width) + relativeOffset.x * cameraWitdh;
-        v.y += pixelOffset.y * (cameraHeight / (float)Screen.height) + relativeOffset.y * cameraHeight;
+        v.x += pixelOffset.x * (cameraWitdh / Screen.width) + relativeOffset.x * cameraWitdh;
+        v.y += pixelOffset.y * (cameraHeight / Screen.height) + relativeOffset.y * cameraHeight;
 
         // Update the position only if necessary
         if (mTrans.position != v) mTrans.position = v;
@@ -138,8 +138,8 @@ public class CameraAnchor : MonoBehaviour
         {
             // Margins are design-resolution pixels converted to world units. For example, 100 px
             // with DefaultHeight 1080 and DefaultSize 5 gives about 0.93.
-            float topCameraSize = topMarginPixel / (float)ScreenManager.Instance.DefaultHeight * ScreenManager.Instance.DefaultSize * 2f;
-            float bottomCameraSize = bottomMarginPixel / (float)ScreenManager.Instance.DefaultHeight * ScreenManager.Instance.DefaultSize * 2f;
+            float topCameraSize = topMarginPixel / ScreenManager.Instance.DefaultHeight * ScreenManager.Instance.DefaultSize * 2f;
+            float bottomCameraSize = bottomMarginPixel / ScreenManager.Instance.DefaultHeight * ScreenManager.Instance.DefaultSize * 2f;
             float pixelCameraSize = pixelHeight / (float)ScreenManager.Instance.DefaultHeight * ScreenManager.Instance.DefaultSize * 2f;
 
             float nowValue = cameraHeight - topCameraSize - bottomCameraSize;

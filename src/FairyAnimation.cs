@@ -20,7 +20,7 @@ public class FairyAnimation : MonoBehaviour {
 
 		// The idle check runs at most once per 1.5 seconds of real time, so it keeps running while
 		// timeScale is zero.
-		if (((currentTime - lastAnimationTime) > 1.5f) == true)
+		if (currentTime - lastAnimationTime > 1.5f)
 		{
 			// One roll drives all three parts, so their ranges overlap: 0.35 plays head and eyes,
 			// 0.6 plays eyes and wings, and 0.1 or 0.9 plays nothing.

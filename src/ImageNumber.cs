@@ -127,7 +127,7 @@ public class ImageNumber : MonoBehaviour
                 {
                     // Maps each shown sprite back to its digit. For example, sprites for 3,0,5
                     // give 300+0+5. A sprite not found counts as 0.
-                    value = (int)((float)(j) * (Mathf.Pow(10, (float)(realSprites.Count - i - 1))));
+                    value = (int)(j * Mathf.Pow(10, realSprites.Count - i - 1));
                     break;
                 }
             }

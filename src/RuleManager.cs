@@ -770,7 +770,7 @@ public class RuleManager : Singleton<RuleManager> {
                                 Flower.ColorType fcolor;
                                 Flower.BonusType fbonus;
 
-                                int index = (int)unityRand.Range(0, emptyCells.Count);
+                                int index = unityRand.Range(0, emptyCells.Count);
                                 int col = emptyCells[index].col;
                                 int row = emptyCells[index].row;
 
@@ -820,7 +820,7 @@ public class RuleManager : Singleton<RuleManager> {
         int row = 0;
         while (list.Count > 0)
         {
-            int index = (int)unityRand.Range(0, list.Count);
+            int index = unityRand.Range(0, list.Count);
 
             if (!ChangeFlowerListContains(list[index].col, list[index].row) && !NewFlowerListContains(list[index].col, list[index].row))
             {
@@ -845,7 +845,7 @@ public class RuleManager : Singleton<RuleManager> {
         CheckEmptyCells();
         if (emptyCells.Count > 0)
         {
-            int index = (int)unityRand.Range(0, emptyCells.Count);
+            int index = unityRand.Range(0, emptyCells.Count);
             pos_col = emptyCells[index].col;
             pos_row = emptyCells[index].row;
             return true;
@@ -906,7 +906,7 @@ public class RuleManager : Singleton<RuleManager> {
         {
             if (emptyCells.Count > 0)
             {
-                int index = (int)unityRand.Range(0, emptyCells.Count);
+                int index = unityRand.Range(0, emptyCells.Count);
                 pos_col = emptyCells[index].col;
                 pos_row = emptyCells[index].row;
                 bFound = true;
@@ -953,7 +953,7 @@ public class RuleManager : Singleton<RuleManager> {
                         break;
                     }
 
-                    int index = (int)unityRand.Range(0, emptyCells.Count);
+                    int index = unityRand.Range(0, emptyCells.Count);
                     int col = emptyCells[index].col;
                     int row = emptyCells[index].row;
 
@@ -1144,7 +1144,7 @@ public class RuleManager : Singleton<RuleManager> {
             return Flower.BonusType.score_bonus_3;
         }
 
-        int rand = (int)unityRand.Range(0, 100);
+        int rand = unityRand.Range(0, 100);
         if (rand < nfg_total_score3_chance)
         {
             return Flower.BonusType.score_bonus_3;
@@ -1168,7 +1168,7 @@ public class RuleManager : Singleton<RuleManager> {
             return Flower.BonusType.coin_bonus_100;
         }
 
-        int rand = (int)unityRand.Range(0, 100);
+        int rand = unityRand.Range(0, 100);
         if (rand < nfg_total_coin100_chance)
         {
             return Flower.BonusType.coin_bonus_100;
@@ -1190,7 +1190,7 @@ public class RuleManager : Singleton<RuleManager> {
     /// </summary>
     private bool CheckChance(int chance)
     {
-        int rand = (int)unityRand.Range(0, 100);
+        int rand = unityRand.Range(0, 100);
         if (rand < chance)
         {
             return true;
@@ -1202,7 +1202,7 @@ public class RuleManager : Singleton<RuleManager> {
     {
         int combo = GamePlaySetting.play_combo - 1; 
         int can_appear_chance = combo * base_comb_bonus_appear_chance;
-        int rand = (int)unityRand.Range(0, 100);
+        int rand = unityRand.Range(0, 100);
 
         Util.Log_Rule("CheckGeneratingBonusFromCombo , rnd " + rand + " chance " + can_appear_chance);
         if (rand < can_appear_chance)
@@ -1325,7 +1325,7 @@ public class RuleManager : Singleton<RuleManager> {
     /// </summary>
     private Flower.ColorType GenerateColorType()
     {
-        int rand = (int)unityRand.Range(0, 100);
+        int rand = unityRand.Range(0, 100);
                 
         if(rand < nfg_total_color_red_chance)
         {
@@ -2207,7 +2207,7 @@ public class RuleManager : Singleton<RuleManager> {
                 break;
             case GameItem.ItemType.more_flower_after_end:
                 // Removes between 15 and 20 random flowers, as drawn by unityRand.
-                int rand = (int)unityRand.Range(15, 20);
+                int rand = unityRand.Range(15, 20);
 
                 if (CheckFlowerCells())
                 {
@@ -2219,7 +2219,7 @@ public class RuleManager : Singleton<RuleManager> {
                             break;
                         }
 
-                        int index = (int)unityRand.Range(0, flowerCells.Count);
+                        int index = unityRand.Range(0, flowerCells.Count);
 
                         DestroyOneFlower(flowerCells[index]);
 

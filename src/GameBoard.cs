@@ -51,9 +51,7 @@ public class GameBoard
 
     public static GameBoard CreateGameBoard(int cols, int rows)
     {
-        GameBoard aBoard = new GameBoard(cols, rows);
-
-        return aBoard;
+        return new GameBoard(cols, rows);
     }
 
     // cells , cols, rows 초기화
@@ -594,7 +592,7 @@ public class GameBoard
 
         // With four or more flowers the count comes from unityRand.Range(2, 4); with fewer, every
         // flower swings.
-        int _swingCount = _selFlowers.Count >= 4 ? (int)unityRand.Range(2, 4) : _selFlowers.Count;
+        int _swingCount = _selFlowers.Count >= 4 ? unityRand.Range(2, 4) : _selFlowers.Count;
 
         if (_selFlowers.Count < 1)
         {
@@ -604,7 +602,7 @@ public class GameBoard
         {
             for (int i = 0; i < _swingCount; i++)
             {
-                int _randIdx = (int)unityRand.Range(0, _selFlowers.Count);
+                int _randIdx = unityRand.Range(0, _selFlowers.Count);
 
                 _selFlowers[_randIdx].FireSwing();
 

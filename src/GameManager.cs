@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Text;
-#if (UNITY_ANDROID || UNITY_IPHONE)
-#endif
 using System.Collections;
 using System.Collections.Generic;
 using SecPlayerPrefs;
@@ -114,10 +112,7 @@ public class GameManager : Singleton<GameManager> {
 
     public string GetPrefixeString()
     {
-        // Get Prefix
-        string prefix = GUEST_PREFIX;
-
-        return prefix;
+        return GUEST_PREFIX;
     }
 
     // Create Profile Data in Player Preference
@@ -648,8 +643,5 @@ public class GameManager : Singleton<GameManager> {
     public void LogScreen( string log )
     {
         Util.Log(log);
-
-        return;
-
     }
 }

@@ -348,9 +348,7 @@ public class GameSetting
     // 레벨 획득
     public static bool IncreaseLevel()
     {
-        int current_maxLevel = maxLevel;
-        int maxPack = maxPackage;
-        if(current_maxLevel + 1 <= maxPack*MAX_LEVELS_IN_PACKAGE)
+        if(maxLevel + 1 <= maxPackage*MAX_LEVELS_IN_PACKAGE)
         {
             maxLevel++;
             Singleton<GameManager>.Instance.LogScreen("[LevelUp: " + maxLevel.ToString()+" ]");
@@ -366,8 +364,7 @@ public class GameSetting
     /// </summary>
     public static bool NeedNextPackage()
     {
-        int current_maxLevel = curLevel;
-        if (current_maxLevel+1 <= maxPackage*MAX_LEVELS_IN_PACKAGE)
+        if (curLevel+1 <= maxPackage*MAX_LEVELS_IN_PACKAGE)
         {
             return false;
         }

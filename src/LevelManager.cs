@@ -515,8 +515,7 @@ public class LevelManager
     public string GetLevelDataPath(int level)
     {
         //data.xml
-        string resultPath = Path.Combine(Application.dataPath, "Resources/LevelData/Data_" + level.ToString() + ".xml");
-        return resultPath;
+        return Path.Combine(Application.dataPath, "Resources/LevelData/Data_" + level.ToString() + ".xml");
     }
 
     /// <summary>
@@ -524,28 +523,24 @@ public class LevelManager
     /// </summary>
     public string GetLevelDataAssetPath(int level)
     {
-        string resultPath = "LevelData/Data_" + level.ToString();
-        return resultPath;
+        return "LevelData/Data_" + level.ToString();
     }
 
     public string GetLevelPaneSpritePath(LevelData.LevelPaneType paneType)
     {
-        string resultPath = "Images/PlayPanes/" + paneType.ToString();
-        return resultPath;
+        return "Images/PlayPanes/" + paneType.ToString();
     }
 
     public GameObject GetFlowerPrefab(Flower flower)
     {
-        string temp_prefabName = flower.flowerKind.ToString() + "_" + flower.colorType.ToString();
-        GameObject go = Resources.Load("Prefabs/FlowerPrefab/" + temp_prefabName) as GameObject;
-        return go;
+        string prefabName = flower.flowerKind.ToString() + "_" + flower.colorType.ToString();
+        return Resources.Load("Prefabs/FlowerPrefab/" + prefabName) as GameObject;
     }
 
     public GameObject GetObstaclePrefab(Obstacle obstacle)
     {
         string prefabName = obstacle.obstacleType.ToString();
-        GameObject go = Resources.Load("Prefabs/ObstaclePrefab/" + prefabName, typeof(GameObject)) as GameObject;
-        return go;
+        return Resources.Load("Prefabs/ObstaclePrefab/" + prefabName, typeof(GameObject)) as GameObject;
     }
 
     /// <summary>
@@ -556,9 +551,7 @@ public class LevelManager
         int min = second / 60;
         int sec = second % 60;
 
-        string retString = string.Format("{0:00}:{1:00}", min, sec);
-
-        return retString;
+        return string.Format("{0:00}:{1:00}", min, sec);
     }
 
     public void LoadBonusLevelData(int packNum)

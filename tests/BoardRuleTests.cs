@@ -1,4 +1,4 @@
-// Board, path finding, move rules and items in play (jobs J18 to J21), on boards set up cell by cell.
+// Board, path finding, move rules and items in play, on boards set up cell by cell.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Level loading, goals and game over, boosts and play state (J16, J17, J22, J23).
+// Level loading, goals and game over, boosts and play state.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Play items, packages, shop, wallet, ads and game services (J7-J12) through JSManager, GameManager and GameSetting.
+// Play items, packages, shop, wallet, ads and game services through JSManager, GameManager and GameSetting.
 using System.Collections.Generic;
 using System.Linq;
 using DarkTonic.MasterAudio;
